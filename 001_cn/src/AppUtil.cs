@@ -731,8 +731,8 @@ public static class AppUtil
     _version = version;
 
     // Config is loaded after the statics are set, because the about button and the path lookups
-    // wired here rely on them.
-    cfgInit(frm);
+    // wired here rely on them. A caller without a form (WPF) keeps only the statics.
+    if (frm != null) cfgInit(frm);
   }
 
   #endregion
@@ -815,6 +815,19 @@ public static class AppUtil
     if (string.IsNullOrEmpty(str1)) return 0;
     // Non-numeric text throws a FormatException.
     return int.Parse(getStr(obj1));
+  }
+
+  /// <summary>
+  /// 系统使用 common convert
+  /// </summary>
+  /// <param name="obj1"></param>
+  /// <returns></returns>
+  public static bool getBool(object obj1)
+  {
+    // Only true or the text "True" (any case) is true; null, DBNull and other text are false.
+    bool b1;
+    bool.TryParse(getStr(obj1), out b1);
+    return b1;
   }
   #endregion
 
@@ -899,6 +912,10 @@ public static class AppUtil
   internal static void msgInfo(string s1)
   {
     MessageBox.Show(s1, "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
+  }
+  public static bool msgConfirmIsYes(string s1)
+  {
+    return MessageBox.Show(s1, "确认", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
   }
   public static void openUrl(string s1)
   {

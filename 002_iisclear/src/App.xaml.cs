@@ -9,7 +9,9 @@ namespace iisclear
     {
         private void Application_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
-
+            // Shown instead of closing unseen, e.g. without IIS or administrator rights.
+            AppUtil.msgWarning(e.Exception.Message);
+            e.Handled = true;
         }
     }
 }

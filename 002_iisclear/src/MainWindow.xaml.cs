@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
@@ -37,18 +38,18 @@ namespace iisclear
         
         private void bw1_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            u4.info(_threadStatus);
+            UiHelper.ShowStatus(_threadStatus);
         }
         private async void bw1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            u4.enableBtn(btnStart, "开始", true);
+            UiHelper.enableBtn(btnStart, "开始", true);
             if (e.Cancelled)
             {
-                u4.info("用户停止！");
+                UiHelper.ShowStatus("用户停止！");
             }
             else
             {
-                u4.info("操作结束！");
+                UiHelper.ShowStatus("操作结束！");
             }
 
             await Task.Run(() => reloadSites());
@@ -59,18 +60,34 @@ namespace iisclear
         private void bw1_DoWork(object sender, DoWorkEventArgs e)
         {
             string[] args = (string[])e.Argument;
+            List<string> paths = new List<string>();
 
             using (ServerManager serverManager = new ServerManager())
             {
                 foreach (string title in args) {
+                    // A stop leaves before anything is committed.
+                    if (_bw1.CancellationPending) {
+                        e.Cancel = true;
+                        return;
+                    }
                     Site site = serverManager.Sites[title];
                     if (site != null) {
                         setThreadStatus("正在删除站点 " + title);
+                        paths.Add(Environment.ExpandEnvironmentVariables(getSitePhysicalPath(site)));
                         serverManager.Sites.Remove(site);
                     }
                 }
             
                 serverManager.CommitChanges();
+            }
+
+            if (!_isDeleteSiteFolder)
+                return;
+            foreach (string path in paths) {
+                if (Directory.Exists(path)) {
+                    setThreadStatus("正在删除站点目录 " + path);
+                    Directory.Delete(path, true);
+                }
             }
         }
         private void setThreadStatus(string s1)
@@ -81,14 +98,16 @@ namespace iisclear
 
         async private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            u4.init("iisclear", "4.0603", lblStatus);
-            uu.dtCreate(ref _dt1, "IsSelected,title,status,pathSite,zjt,pool");
+            UiHelper.Initialize("iisclear", "4.0603", lblStatus);
+            AppUtil.dtCreate(ref _dt1, "IsSelected,title,status,pathSite,zjt,pool");
             
-            u4.info("读取站点列表中..");
+            UiHelper.ShowStatus("读取站点列表中..");
             await Task.Run(() => reloadSites());
 
+            // reloadSites changes _dt1 on another thread under this lock.
+            BindingOperations.EnableCollectionSynchronization(_dt1.DefaultView, _dt1.Rows.SyncRoot);
             dgv1.ItemsSource = _dt1.DefaultView;
-            u4.info( string.Format("共 {0} 条网站记录", _dt1.Rows.Count) );
+            UiHelper.ShowStatus( string.Format("共 {0} 条网站记录", _dt1.Rows.Count) );
         }
 
         private void BtnSearch_Click(object sender, RoutedEventArgs e) {
@@ -97,47 +116,47 @@ namespace iisclear
             if (kw.Length < 1)
                 return;
 
-            int nr = u4.markTbRowsSelByKw(_dt1, kw, "title,pathSite,zjt,pool".Split(','));
-            u4.info(string.Format("共找到 {0} 条匹配记录！", nr));
+            int nr = UiHelper.markTbRowsSelByKw(_dt1, kw, "title,pathSite,zjt,pool".Split(','));
+            UiHelper.ShowStatus(string.Format("共找到 {0} 条匹配记录！", nr));
         }
         private void BtnStart_Click(object sender, RoutedEventArgs e) {
             if (_bw1.IsBusy)
             {
-                u4.enableBtn(btnStart, "正在停止", false);
+                UiHelper.enableBtn(btnStart, "正在停止", false);
                 _bw1.CancelAsync();
             }
             else {
-                string[] arr = u4.getTblRowsSelMarked(_dt1, new string[] { "title" });
+                string[] arr = UiHelper.getTblRowsSelMarked(_dt1, new string[] { "title" });
                 if (arr.Length < 1)
                 {
-                    uu.msgWarning("未选中任何站点！");
+                    AppUtil.msgWarning("未选中任何站点！");
                     return;
                 }
                 if (arr.Length > 1)
                 {
-                    uu.msgWarning("演示版不允许操作超过2个站点！");
+                    AppUtil.msgWarning("演示版不允许操作超过2个站点！");
                     return;
                 }
-                if (!uu.msgConfirmIsYes("确定要删除选中的站点吗？"))
+                if (!AppUtil.msgConfirmIsYes("确定要删除选中的站点吗？"))
                     return;
 
                 _isDeleteSiteFolder = (chkDeleteSiteFolder.IsChecked == true);
 
-                u4.enableBtn(btnStart, "停止", true);
+                UiHelper.enableBtn(btnStart, "停止", true);
                 _bw1.RunWorkerAsync(arr);
             }
         }
         private void BtnAbout_Click(object sender, RoutedEventArgs e) {
-            uu.dlgAbout();
+            AppUtil.dlgAbout();
         }
         async private void BtnReset_Click(object sender, RoutedEventArgs e) {
-            u4.info("读取站点列表中..");
+            UiHelper.ShowStatus("读取站点列表中..");
             await Task.Run(() => reloadSites());
             
             _dt1.AcceptChanges();
             dgv1.SelectedIndex = -1;
             
-            u4.info(string.Format("共 {0} 条网站记录", _dt1.Rows.Count));
+            UiHelper.ShowStatus(string.Format("共 {0} 条网站记录", _dt1.Rows.Count));
         }
 
         void reloadSites()
@@ -172,7 +191,7 @@ namespace iisclear
             {
                 s += binding.BindingInformation + "|";
             }
-            return uu.trimTail(s);
+            return AppUtil.trimTail(s);
         }
         string getSitePhysicalPath(Site site)
         {

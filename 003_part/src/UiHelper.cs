@@ -16,7 +16,7 @@ public static class UiHelper
     static string _version;
     public static void Initialize(string softobj, string version = "1.0", Label lblStatus = null)
     {
-        uu.init(null, softobj, version, null);
+        AppUtil.init(null, softobj, version, null);
         _lblStatus = lblStatus;
         _softobj = softobj;
         _version = version;
@@ -41,15 +41,15 @@ public static class UiHelper
         List<string> lst = new List<string>();
         foreach (System.Data.DataRow r in dt1.Rows)
         {
-            if (uu.getBool(r[V_FldName_Selected]))
+            if (AppUtil.getBool(r[V_FldName_Selected]))
             {
                 string kk = "";
                 foreach (string col in cols)
                 {
-                    // For cols "id","name" this builds "3,abc," before uu.trimTail.
+                    // For cols "id","name" this builds "3,abc," before AppUtil.trimTail.
                     kk += string.Format("{0},", r[col]);
                 }
-                lst.Add(uu.trimTail(kk));
+                lst.Add(AppUtil.trimTail(kk));
             }
         }
         return lst.ToArray();
@@ -63,7 +63,7 @@ public static class UiHelper
             foreach (string col in cols)
             {
                 // An empty kw matches every row, since Contains("") is true.
-                if (uu.getStr(r[col]).Contains(kw))
+                if (AppUtil.getStr(r[col]).Contains(kw))
                 {
                     nRows++;
                     // Rows that do not match keep their current mark, and the count covers matches
