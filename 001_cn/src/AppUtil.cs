@@ -263,10 +263,6 @@ public static class AppUtil
     _btnThread = btnStart;
     _bw1 = bw1;
     _btnThread.Text = "停止";
-    // The worker is started before the flags and handlers below are set on the first call; a
-    // DoWork that reports or finishes at once may run ahead of them.
-    bw1.RunWorkerAsync(); //启动后台线程 DoWork
-    info("开始执行" + objTitle);
     
     if (!_isThreadInited)
     {
@@ -288,6 +284,9 @@ public static class AppUtil
       };
     }
     _isThreadInited = true;
+    // Started only once the flags and handlers above are set.
+    bw1.RunWorkerAsync(); //启动后台线程 DoWork
+    info("开始执行" + objTitle);
   }
 
 
@@ -754,7 +753,8 @@ public static class AppUtil
 
   private static string getFileCfg()
   {
-    return getAppPath() + @"config.ini";
+    // BaseDirectory need not end with a separator (a test host's domain doesn't).
+    return Path.Combine(getAppPath(), "config.ini");
   }
 
   public static string getConfigStr(string Key)
