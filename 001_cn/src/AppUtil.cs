@@ -944,6 +944,8 @@ public static class AppUtil
     string versions = string.Empty;
 
     RegistryKey componentsKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Active Setup\Installed Components");
+    // Absent in Mono's registry until something is registered there.
+    if (componentsKey == null) return versions;
     foreach (string keyName in componentsKey.GetSubKeyNames())
     {
       RegistryKey key = componentsKey.OpenSubKey(keyName);
