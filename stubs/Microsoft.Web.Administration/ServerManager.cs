@@ -63,16 +63,26 @@ namespace Microsoft.Web.Administration
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public sealed class Site
+    /// <summary>
+    /// One element of the file, as each of IIS's configuration elements is.
+    /// </summary>
+    public abstract class ConfigurationElement
     {
         internal readonly XElement Element;
 
-        internal Site(XElement element)
+        internal ConfigurationElement(XElement element)
         {
             Element = element;
         }
 
-        public string Name => (string)Element.Attribute("name");
+        internal string Attr(string name) => (string)Element.Attribute(name);
+    }
+
+    public sealed class Site : ConfigurationElement
+    {
+        internal Site(XElement element) : base(element) { }
+
+        public string Name => Attr("name");
 
         // IIS starts a site unless serverAutoStart says false.
         public ObjectState State => (bool?)Element.Attribute("serverAutoStart") == false ? ObjectState.Stopped : ObjectState.Started;
@@ -82,45 +92,30 @@ namespace Microsoft.Web.Administration
         public IEnumerable<Binding> Bindings => Element.Elements("bindings").Elements("binding").Select(e => new Binding(e));
     }
 
-    public sealed class Application
+    public sealed class Application : ConfigurationElement
     {
-        readonly XElement _element;
+        internal Application(XElement element) : base(element) { }
 
-        internal Application(XElement element)
-        {
-            _element = element;
-        }
+        public string Path => Attr("path");
 
-        public string Path => (string)_element.Attribute("path");
+        public string ApplicationPoolName => Attr("applicationPool");
 
-        public string ApplicationPoolName => (string)_element.Attribute("applicationPool");
-
-        public IEnumerable<VirtualDirectory> VirtualDirectories => _element.Elements("virtualDirectory").Select(e => new VirtualDirectory(e));
+        public IEnumerable<VirtualDirectory> VirtualDirectories => Element.Elements("virtualDirectory").Select(e => new VirtualDirectory(e));
     }
 
-    public sealed class VirtualDirectory
+    public sealed class VirtualDirectory : ConfigurationElement
     {
-        readonly XElement _element;
+        internal VirtualDirectory(XElement element) : base(element) { }
 
-        internal VirtualDirectory(XElement element)
-        {
-            _element = element;
-        }
+        public string Path => Attr("path");
 
-        public string Path => (string)_element.Attribute("path");
-
-        public string PhysicalPath => (string)_element.Attribute("physicalPath");
+        public string PhysicalPath => Attr("physicalPath");
     }
 
-    public sealed class Binding
+    public sealed class Binding : ConfigurationElement
     {
-        readonly XElement _element;
+        internal Binding(XElement element) : base(element) { }
 
-        internal Binding(XElement element)
-        {
-            _element = element;
-        }
-
-        public string BindingInformation => (string)_element.Attribute("bindingInformation");
+        public string BindingInformation => Attr("bindingInformation");
     }
 }
