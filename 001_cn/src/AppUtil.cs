@@ -230,10 +230,9 @@ public static class AppUtil
   /// <param name="tbTitle">用于输出提示信息</param>
   public static bool chkIntRangeInput(ref int i1, TextBox tb1, int min1, int max1, string tbTitle)
   {
-    // Text that is not an integer makes getInt throw rather than show the warning; an empty box
-    // gives 0.
-    i1 = getInt(tb1.Text);
-    if (i1 < min1 || i1 > max1)
+    // Text that is not an integer gets the warning; an empty box gives 0.
+    i1 = 0;
+    if ((tb1.Text.Length > 0 && !int.TryParse(tb1.Text, out i1)) || i1 < min1 || i1 > max1)
     {
       tb1.Focus();
       msgWarning($"{tbTitle}必须是{min1}-{max1}之间的整数！");
@@ -296,10 +295,12 @@ public static class AppUtil
   /// </summary>
   public static bool chkIntRangeInput(ref int i1, ref int i2, TextBox tb1, TextBox tb2, string tbTitle)
   {
-    i1 = getInt(tb1.Text);
-    i2 = getInt(tb2.Text);
-    // Equal values are accepted, so a range of one value is valid.
-    if (i1 > i2)
+    i1 = 0;
+    i2 = 0;
+    // Text that is not an integer gets the warning too. Equal values are accepted, so a range of
+    // one value is valid.
+    if ((tb1.Text.Length > 0 && !int.TryParse(tb1.Text, out i1))
+      || (tb2.Text.Length > 0 && !int.TryParse(tb2.Text, out i2)) || i1 > i2)
     {
       tb2.Focus();
       msgWarning($"{tbTitle}范围无效！");
@@ -443,17 +444,17 @@ public static class AppUtil
     int.TryParse(fs.Length.ToString(), out l1);
     Byte[] data = binary.ReadBytes(l1);
 
-    // The first three bytes are indexed without a length check, so a file shorter than three bytes
-    // throws unless isUTF8Bytes has already returned true.
+    // The first bytes are indexed without a length check, so a file shorter than the mark it starts
+    // like throws unless isUTF8Bytes has already returned true.
     if (isUTF8Bytes(data) || (data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF))
     {
       file_encode = Encoding.UTF8;
     }
-    else if (data[0] == 0xFE && data[1] == 0xFF && data[2] == 0x00)
+    else if (data[0] == 0xFE && data[1] == 0xFF)
     {
       file_encode = Encoding.BigEndianUnicode;
     }
-    else if (data[0] == 0xFF && data[1] == 0xFE && data[2] == 0x41)
+    else if (data[0] == 0xFF && data[1] == 0xFE)
     {
       file_encode = Encoding.Unicode;
     }
@@ -501,9 +502,8 @@ public static class AppUtil
     }
     if (charByteCounter > 1)
     {
-      // A multibyte sequence cut off at the end of the data throws rather than returning false,
-      // and the exception reaches loadData's caller.
-      throw new Exception("非预期的byte格式");
+      // A multibyte sequence cut off at the end of the data is not UTF-8.
+      return false;
     }
     return true;
   }
@@ -956,6 +956,7 @@ public static class AppUtil
         string version = (string)key.GetValue("Version");
         versions += componentName + " " + version + "\r\n";
       }
+      key.Close();
     }
     componentsKey.Close();
     return versions.TrimEnd();

@@ -42,7 +42,7 @@ public class IisHelper
     {
       foreach (DirectoryEntry entry in directory.Children)
       {
-        l1.Add(entry.Name);
+        using (entry) l1.Add(entry.Name);
       }
     }
     return l1;

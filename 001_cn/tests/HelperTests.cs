@@ -73,10 +73,12 @@ public class HelperTests
     File.WriteAllText(bom, "中文", new UTF8Encoding(true));
     File.WriteAllText(plain, "中文", new UTF8Encoding(false));
     File.WriteAllText(utf16, "A", Encoding.Unicode);
+    File.WriteAllText(utf16 + ".cn", "中文", Encoding.Unicode);
 
     Assert.Same(Encoding.UTF8, AppUtil.getFileEncoding(bom));
     Assert.Same(Encoding.UTF8, AppUtil.getFileEncoding(plain));
     Assert.Same(Encoding.Unicode, AppUtil.getFileEncoding(utf16));
+    Assert.Same(Encoding.Unicode, AppUtil.getFileEncoding(utf16 + ".cn"));
   }
 
   [Fact]
@@ -129,6 +131,9 @@ public class HelperTests
     Assert.Equal(5, i1);
     Assert.True(AppUtil.chkIntRangeInput(ref i1, ref i2, new TextBox { Text = "3" }, new TextBox { Text = "3" }, "端口范围"));
     Assert.Equal(3, i2);
+    // Text that is not a number gets the range warning, which is closed here.
+    AppUtil.delayFunc(s => Application.OpenForms[Application.OpenForms.Count - 1].Close());
+    Assert.False(AppUtil.chkIntRangeInput(ref i1, new TextBox { Text = "abc" }, 1, 10, "端口"));
 
     string dir = tempDir().TrimEnd('/'), path1 = "";
     Assert.True(AppUtil.chkPathInput(ref path1, new TextBox { Text = dir }, "目录"));
