@@ -40,19 +40,24 @@ namespace iisclear
         {
             UiHelper.ShowStatus(_threadStatus);
         }
-        private async void bw1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        private void bw1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             UiHelper.enableBtn(btnStart, "开始", true);
             if (e.Cancelled)
             {
                 UiHelper.ShowStatus("用户停止！");
             }
+            else if (e.Error != null)
+            {
+                UiHelper.ShowStatus("操作失败：" + e.Error.Message);
+            }
             else
             {
                 UiHelper.ShowStatus("操作结束！");
             }
 
-            await Task.Run(() => reloadSites());
+            // On the UI thread: the grid is bound to _dt1 now.
+            reloadSites();
             
             _dt1.AcceptChanges();
             dgv1.SelectedIndex = -1;
@@ -104,8 +109,6 @@ namespace iisclear
             UiHelper.ShowStatus("读取站点列表中..");
             await Task.Run(() => reloadSites());
 
-            // reloadSites changes _dt1 on another thread under this lock.
-            BindingOperations.EnableCollectionSynchronization(_dt1.DefaultView, _dt1.Rows.SyncRoot);
             dgv1.ItemsSource = _dt1.DefaultView;
             UiHelper.ShowStatus( string.Format("共 {0} 条网站记录", _dt1.Rows.Count) );
         }
@@ -149,9 +152,10 @@ namespace iisclear
         private void BtnAbout_Click(object sender, RoutedEventArgs e) {
             AppUtil.dlgAbout();
         }
-        async private void BtnReset_Click(object sender, RoutedEventArgs e) {
+        private void BtnReset_Click(object sender, RoutedEventArgs e) {
             UiHelper.ShowStatus("读取站点列表中..");
-            await Task.Run(() => reloadSites());
+            // On the UI thread: the grid is bound to _dt1 now.
+            reloadSites();
             
             _dt1.AcceptChanges();
             dgv1.SelectedIndex = -1;
