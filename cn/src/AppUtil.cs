@@ -433,9 +433,6 @@ public static class AppUtil
   /// <returns></returns>
   private static Encoding getFileEncoding(FileStream fs)
   {
-    Byte[] byte_utf16be = { 0xFF, 0xFE, 0x41 };
-    Byte[] byte_utf16le = { 0xFE, 0xFF, 0 };
-    Byte[] byte_utf8 = { 0xEF, 0xBB, 0xBF };
     Encoding file_encode = Encoding.Default;
     BinaryReader binary = new BinaryReader(fs, Encoding.Default);
     // get file length
@@ -763,7 +760,7 @@ public static class AppUtil
     // truncated.
     StringBuilder temp = new StringBuilder(500);
     // All keys live in the "user" section of config.ini in the program folder.
-    int i = GetPrivateProfileString("user", Key, "", temp, 500, getFileCfg());
+    GetPrivateProfileString("user", Key, "", temp, 500, getFileCfg());
     return temp.ToString();
   }
 
@@ -814,7 +811,7 @@ public static class AppUtil
     string str1 = getStr(obj1);
     if (string.IsNullOrEmpty(str1)) return 0;
     // Non-numeric text throws a FormatException.
-    return int.Parse(getStr(obj1));
+    return int.Parse(str1);
   }
 
   /// <summary>
@@ -867,12 +864,12 @@ public static class AppUtil
     {
       if (ct == TagCharTyp.ALL)
       {
-        // Enum values 2-4 are UCASE, LCASE and NUM; for Char, 2-3 picks letters only.
-        v1 = (TagCharTyp)getRandInt(2, 4);
+        // ALL picks among UCASE, LCASE and NUM; Char among the letters only.
+        v1 = (TagCharTyp)getRandInt((int)TagCharTyp.UCASE, (int)TagCharTyp.NUM);
       }
       else if (ct == TagCharTyp.Char)
       {
-        v1 = (TagCharTyp)getRandInt(2, 3);
+        v1 = (TagCharTyp)getRandInt((int)TagCharTyp.UCASE, (int)TagCharTyp.LCASE);
       }
 
       // If the switch matches no case, this 0 turns into a NUL character.

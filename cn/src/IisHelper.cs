@@ -16,9 +16,8 @@ public class IisHelper
         if (de.Name != null) return true;
       }
     }
-    catch (Exception ex)
+    catch (Exception)
     {
-      string sError = ex.Message;
       return false;
     }
     return false;

@@ -129,7 +129,7 @@ namespace iisclear
                 _bw1.CancelAsync();
             }
             else {
-                string[] arr = UiHelper.getTblRowsSelMarked(_dt1, new string[] { "title" });
+                string[] arr = UiHelper.getTblRowsSelMarked(_dt1, "title");
                 if (arr.Length < 1)
                 {
                     AppUtil.msgWarning("未选中任何站点！");
