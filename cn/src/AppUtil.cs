@@ -75,49 +75,49 @@ public static class AppUtil
   /// <param name="form1"></param>
   public static void cfgInit(Form form1)
   {
-    foreach (Control ctlic in form1.Controls)
+    foreach (Control ctl in form1.Controls)
     {
-      string tag1 = getStr(ctlic.Tag);
+      string tag1 = getStr(ctl.Tag);
       // Controls with no tag are not bound to config; the only thing wired for them is an about
       // button named with the btnAbout prefix.
       if (tag1.Length < 1) // 如果没有tag，则不处理，除了about button绑定
       {
-        string name1 = ctlic.Name;
+        string name1 = ctl.Name;
         if (name1.StartsWith("btnAbout"))
         {
-          ctlic.Click += (sender, e) => { dlgAbout(); };
+          ctl.Click += (sender, e) => { dlgAbout(); };
         }
         continue;
       }
-      if (ctlic is Button) // 按钮ctl_path_button
+      if (ctl is Button) // 按钮ctl_path_button
       {
-        string name1 = ctlic.Name;
+        string name1 = ctl.Name;
         if (name1.StartsWith("btnPath"))
         {
           // The tag of a btnPath or btnFile button is the name of the target text box, not a
           // config key.
-          ctlic.Click += (sender, e) => { dlgPath(tag1); };
+          ctl.Click += (sender, e) => { dlgPath(tag1); };
         }
         else if (name1.StartsWith("btnFile"))
         {
-          ctlic.Click += (sender, e) => { dlgFileTxtOpen(tag1); };
+          ctl.Click += (sender, e) => { dlgFileTxtOpen(tag1); };
         }
       }
-      else if (ctlic is TextBox)
+      else if (ctl is TextBox)
       {
-        cfgInit(ctlic as TextBox, tag1);
+        cfgInit(ctl as TextBox, tag1);
       }
-      else if (ctlic is CheckBox)
+      else if (ctl is CheckBox)
       {
-        cfgInit(ctlic as CheckBox, tag1);
+        cfgInit(ctl as CheckBox, tag1);
       }
-      else if (ctlic is CheckedListBox)
+      else if (ctl is CheckedListBox)
       {
-        cfgInit(ctlic as CheckedListBox, tag1);
+        cfgInit(ctl as CheckedListBox, tag1);
       }
-      else if (ctlic is ComboBox)
+      else if (ctl is ComboBox)
       {
-        cfgInit(ctlic as ComboBox, tag1);
+        cfgInit(ctl as ComboBox, tag1);
       }
     }
     // Settings are written back on every close of the form, including a cancelled close.
@@ -535,26 +535,26 @@ public static class AppUtil
 
   public static void cfgSave(Form form1)
   {
-    foreach (Control ctlic in form1.Controls)
+    foreach (Control ctl in form1.Controls)
     {
-      string tag1 = getStr(ctlic.Tag);
+      string tag1 = getStr(ctl.Tag);
       // Untagged controls are not saved, which matches what cfgInit reads.
       if (tag1.Length<1) continue;
-      if (ctlic is TextBox)
+      if (ctl is TextBox)
       {
-        saveConfigStr(tag1, ctlic.Text);
+        saveConfigStr(tag1, ctl.Text);
       }
-      else if (ctlic is CheckBox)
+      else if (ctl is CheckBox)
       {
-        saveConfigB(tag1, (ctlic as CheckBox).Checked);
+        saveConfigB(tag1, (ctl as CheckBox).Checked);
       }
-      else if (ctlic is CheckedListBox)
+      else if (ctl is CheckedListBox)
       {
-        saveConfigStr(tag1, getClbSels(ctlic as CheckedListBox));
+        saveConfigStr(tag1, getClbSels(ctl as CheckedListBox));
       }
-      else if (ctlic is ComboBox)
+      else if (ctl is ComboBox)
       {
-        saveConfigInt(tag1, (ctlic as ComboBox).SelectedIndex);
+        saveConfigInt(tag1, (ctl as ComboBox).SelectedIndex);
       }
     }
   }

@@ -43,13 +43,13 @@ public static class UiHelper
         {
             if (AppUtil.getBool(r[V_FldName_Selected]))
             {
-                string kk = "";
+                string rowKey = "";
                 foreach (string col in cols)
                 {
                     // For cols "id","name" this builds "3,abc," before AppUtil.trimTail.
-                    kk += string.Format("{0},", r[col]);
+                    rowKey += string.Format("{0},", r[col]);
                 }
-                lst.Add(AppUtil.trimTail(kk));
+                lst.Add(AppUtil.trimTail(rowKey));
             }
         }
         return lst.ToArray();
